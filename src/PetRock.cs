@@ -1,0 +1,53 @@
+namespace ZenItemStands;
+
+[HarmonyPatch]
+internal static class PetRock
+{
+	[HarmonyPrefix]
+	[HarmonyPatch(typeof(Pet), nameof(Pet.GetHoverText))]
+	private static void Pet_GetHoverText(Pet __instance, ref string __result, ref bool __runOriginal)
+	{
+		if (!__instance.HasStandInventory(out var si))
+			return;
+
+		__runOriginal = false;
+
+		// Without ward access, only the pet's name and the pet prompt are shown.
+		if (!__instance.CanAccessWard())
+		{
+			__result = __instance.m_tameable.GetHoverName();
+			__result += Localize($"\n{UI.PromptInteract} $hud_pet");
+		}
+		else
+		{
+			__result += __instance.m_tameable.GetHoverText();
+			// Adds the hold-to-equip hint by text replacement. If the localized text is not found,
+			// the hover text is left unchanged.
+			__result = __result.Replace(Localize(">] $hud_pet"), Localize(">] $hud_pet ($msg_hold_equip_hover)"));
+		}
+	}
+
+	[HarmonyPrefix]
+	[HarmonyPatch(typeof(Pet), nameof(Pet.Interact))]
+	private static void Pet_Interact(Pet __instance, Humanoid user, bool alt, bool hold, ref bool __result, ref bool __runOriginal)
+	{
+		if (!__instance.HasStandInventory(out var si))
+			return;
+
+		__runOriginal = false;
+
+		if (alt) //Retrieve logic
+		{
+			__instance.m_tameable.Interact(user, false, true);
+		}
+		else if (hold)
+		{
+			si.SetLabel(__instance.m_tameable.GetHoverName());
+			__instance.m_itemStand.Interact(user, false, false);
+		}
+		else //Feeding logic etc.
+		{
+			__instance.m_tameable.Interact(user, false, false);
+		}
+	}
+}
