@@ -224,6 +224,7 @@ internal class ArmorStandInventory : StandInventory
 		var armorStand = transform;
 		_stand.m_effects.Create(armorStand.position, armorStand.rotation);
 		Info($"{nameof(ArmorStand)} loaded {counter} items from container");
+		ValidatePose();
 	}
 
 	private void ClearArmorStand()

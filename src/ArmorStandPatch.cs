@@ -77,20 +77,18 @@ internal static class ArmorStandPatch
 
 	[HarmonyPrefix]
 	[HarmonyPatch(typeof(Switch), nameof(Switch.Interact))]
-	private static void ArmorStand_Switch_Interact(Switch __instance, Humanoid character,
+	private static bool ArmorStand_Switch_Interact(Switch __instance, Humanoid character,
 		bool hold,
 		bool alt,
-		ref bool __result,
-		ref bool __runOriginal)
+		ref bool __result)
 	{
 		var parentComp = __instance.GetComponentInParent<ArmorStand>();
 		if (!parentComp || !parentComp.HasStandInventory(out var si))
 		{
-			return;
+			return true;
 		}
 
 		// The original Switch.Interact never runs for stands with an inventory.
-		__runOriginal = false;
 
 		if (!hold) //Used to force action if held to allow drop through of use action
 			__result = true;
@@ -111,24 +109,23 @@ internal static class ArmorStandPatch
 			//Copied from WardAccessExt.Interact
 			Game.instance.IncrementPlayerStat(PlayerStatType.ArmorStandUses);
 		}
+		return false;
 	}
 
 	[HarmonyPrefix]
 	[HarmonyPatch(typeof(ArmorStand), nameof(ArmorStand.UseItem))]
-	private static void ArmorStand_UseItem(ArmorStand __instance,
-		ref bool __result,
-		ref bool __runOriginal)
+	private static bool ArmorStand_UseItem(ArmorStand __instance,
+		ref bool __result)
 	{
 		// Vanilla UseItem runs only when CanUseHotbarItem allows it. Otherwise the use is reported
 		// as not handled.
 		if (!__instance.HasStandInventory(out var si) || si.CanUseHotbarItem())
 		{
-			return;
+			return true;
 		}
 
-		__runOriginal = false;
-
 		__result = false;
+		return false;
 	}
 
 	[HarmonyPostfix]
@@ -137,5 +134,7 @@ internal static class ArmorStandPatch
 	{
 		if (__instance.IsThisStandOpen())
 			InventoryGui.instance.Hide(); //Close inventory to trigger save and empty the items.
+		if (__instance.TryGetComponent(out ArmorStandInventory inventory))
+			inventory.ValidatePose();
 	}
 }

@@ -5,12 +5,10 @@ internal static class PetRock
 {
 	[HarmonyPrefix]
 	[HarmonyPatch(typeof(Pet), nameof(Pet.GetHoverText))]
-	private static void Pet_GetHoverText(Pet __instance, ref string __result, ref bool __runOriginal)
+	private static bool Pet_GetHoverText(Pet __instance, ref string __result)
 	{
 		if (!__instance.HasStandInventory(out var si))
-			return;
-
-		__runOriginal = false;
+			return true;
 
 		// Without ward access, only the pet's name and the pet prompt are shown.
 		if (!__instance.CanAccessWard())
@@ -25,16 +23,15 @@ internal static class PetRock
 			// the hover text is left unchanged.
 			__result = __result.Replace(Localize(">] $hud_pet"), Localize(">] $hud_pet ($msg_hold_equip_hover)"));
 		}
+		return false;
 	}
 
 	[HarmonyPrefix]
 	[HarmonyPatch(typeof(Pet), nameof(Pet.Interact))]
-	private static void Pet_Interact(Pet __instance, Humanoid user, bool alt, bool hold, ref bool __result, ref bool __runOriginal)
+	private static bool Pet_Interact(Pet __instance, Humanoid user, bool alt, bool hold, ref bool __result)
 	{
 		if (!__instance.HasStandInventory(out var si))
-			return;
-
-		__runOriginal = false;
+			return true;
 
 		if (alt) //Retrieve logic
 		{
@@ -49,5 +46,6 @@ internal static class PetRock
 		{
 			__instance.m_tameable.Interact(user, false, false);
 		}
+		return false;
 	}
 }
