@@ -16,38 +16,33 @@ public static class Session
 	public static void Run(TextReader input)
 	{
 		World.Start();
-		while (input.ReadLine() is { } line)
-			if (line.Split(' ', StringSplitOptions.RemoveEmptyEntries) is [var verb, .. var args])
-				Console.WriteLine(Do(verb, args.FirstOrDefault() ?? "", args.ElementAtOrDefault(1) ?? ""));
+		while (input.ReadLine()?.Split(' ', StringSplitOptions.RemoveEmptyEntries) is { } words)
+			if (words.Length > 0) Console.WriteLine(Do(words[0], words.ElementAtOrDefault(1) ?? "", words.ElementAtOrDefault(2) ?? ""));
 	}
 
 	static string Do(string verb, string name, string itemName)
 	{
 		var gui = InventoryGui.instance;
 		var player = Player.m_localPlayer;
-		var open = gui.m_currentContainer ? gui.m_currentContainer.GetInventory() : null;
+		var open = gui.m_currentContainer;
 		var stand = World.Stands.Contains(name) ? ZNetScene.instance.GetPrefab(name) : null;
-		if (verb is "put" or "take")
-		{
-			var (from, to) = verb == "put" ? (player.GetInventory(), open) : (open, player.GetInventory());
-			var item = from?.GetAllItems().Find(i => i.m_dropPrefab.name == name);
-			if (open is null || item is null) return open is null ? "No inventory is open" : $"No item '{name}' to {verb}";
-			to!.MoveItemToThis(from!, item);
-			return Show(gui.m_currentContainer.gameObject);
-		}
+		var item = ObjectDB.instance.m_items.Find(p => p.name == (verb is "put" or "take" ? name : itemName));
+		var from = verb == "take" ? open?.GetInventory() : player.GetInventory();
+		var fromItem = from?.GetAllItems().Find(i => i.m_dropPrefab == item);
 		if (verb == "ward") ZNetScene.instance.GetPrefab("guard_stone").SetActive(true);
 		else if (verb == "close") gui.Hide();
-		else if (verb == "equip" && open is not null && gui.m_stackAllButton.activeSelf) gui.OnStackAll();
-		else if (verb == "equip") return "No equip button is shown";
-		else if (verb == "show" && (stand || name == "")) return Show(stand);
-		else if (!stand) return verb is "look" or "use" or "alt" or "hold" or "hotbar" or "drop" or "show" ? $"No stand named '{name}'" : $"Unknown command '{verb}'";
+		else if (verb == "equip" && open && gui.m_stackAllButton.activeSelf) gui.OnStackAll();
+		else if (verb == "equip" || verb is "put" or "take" && !open) return "No inventory is open or no equip button";
+		else if (verb is "put" or "take" && fromItem is null) return $"No item '{name}'";
+		else if (verb is "put" or "take") (verb == "put" ? open!.GetInventory() : player.GetInventory()).MoveItemToThis(from!, fromItem!);
+		else if (!stand && (name != "" || verb != "show")) return $"No stand '{name}' or command '{verb}'";
 		else if (verb == "look") return Lib.Localize(stand!.GetComponentInChildren<Hoverable>().GetHoverText());
-		else if (verb is "use" or "alt" or "hold") player.Interact(stand!.GetComponentInChildren<Interactable>() is Component c ? c.gameObject : stand, verb == "hold", verb == "alt");
-		else if (ObjectDB.instance.m_items.Find(p => p.name == itemName) is not { } prefab) return $"No item '{itemName}'";
-		else if (verb == "drop") stand!.GetComponent<ZNetView>().InvokeRPC(ZNetView.Everybody, "RPC_DropItemByName", prefab.GetComponent<ItemDrop>().m_itemData.GetName());
-		else if (player.GetInventory().GetAllItems().Find(i => i.m_dropPrefab == prefab) is not { } item) return $"No item '{itemName}' to use";
-		else Console.WriteLine($"Used: {stand!.GetComponent<ArmorStand>()?.UseItem(player, item) ?? stand.GetComponent<ItemStand>().UseItem(player, item)}");
-		return Show(stand);
+		else if (verb is "use" or "alt" or "hold") player.Interact(((Component)stand!.GetComponentInChildren<Interactable>()).gameObject, verb == "hold", verb == "alt");
+		else if (verb is "hotbar" or "drop" && (verb == "drop" ? item : fromItem?.m_dropPrefab) is null) return $"No item '{itemName}'";
+		else if (verb == "drop") stand!.GetComponent<ZNetView>().InvokeRPC(ZNetView.Everybody, "RPC_DropItemByName", item!.GetComponent<ItemDrop>().m_itemData.GetName());
+		else if (verb == "hotbar")
+			Console.WriteLine($"Used: {stand!.GetComponent<ArmorStand>()?.UseItem(player, fromItem) ?? stand.GetComponent<ItemStand>().UseItem(player, fromItem)}");
+		return Show(stand ?? gui.m_currentContainer?.gameObject);
 	}
 
 	static string Items(Inventory inventory) => string.Join(", ", inventory.GetAllItems().Select(i => i.m_dropPrefab.name + (i.m_equipped ? "*" : "")));
