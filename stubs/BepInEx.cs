@@ -8,9 +8,10 @@ using UnityEngine;
 namespace BepInEx
 {
 	[AttributeUsage(AttributeTargets.Class)]
-	public class BepInPlugin(string guid, string name, string version) : Attribute
+	public class BepInPlugin : Attribute
 	{
-		public string GUID { get; } = guid;
+		public BepInPlugin(string guid, string name, string version) => GUID = guid;
+		public string GUID { get; }
 	}
 
 	public class BaseUnityPlugin : MonoBehaviour

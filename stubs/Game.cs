@@ -9,13 +9,13 @@ public interface Hoverable { string GetHoverText(); }
 
 public enum VisSlot { HandRight, HandLeft, Helmet, Chest, Legs, Shoulder }
 public enum PlayerStatType { ArmorStandUses }
-public class MessageHud { public enum MessageType { TopLeft, Center } }
+public class MessageHud { public enum MessageType { Center } }
 
 public class Game
 {
 	public static Game instance;
 	public readonly Dictionary<PlayerStatType, float> m_stats = [];
-	public void IncrementPlayerStat(PlayerStatType stat, float amount = 1) => m_stats[stat] = m_stats.GetValueOrDefault(stat) + amount;
+	public void IncrementPlayerStat(PlayerStatType stat) => m_stats[stat] = m_stats.GetValueOrDefault(stat) + 1;
 }
 
 public class EffectList
@@ -137,7 +137,7 @@ public class Humanoid : MonoBehaviour
 	public void UnequipItem(ItemDrop.ItemData item, bool triggerEquipEffects = true) => item.m_equipped = false;
 	public void HideHandItems() { }
 
-	public bool EquipItem(ItemDrop.ItemData item, bool triggerEquipEffects = true)
+	public bool EquipItem(ItemDrop.ItemData item)
 	{
 		m_inventory.GetEquippedItems().FindAll(i => i.m_shared.m_itemType == item.m_shared.m_itemType).ForEach(i => i.m_equipped = false);
 		return item.m_equipped = true;

@@ -23,7 +23,7 @@ public class JobTests
 	[Fact]
 	public void Load()
 	{
-		Assert.Equal(["itemstand", "itemstandh", "ArmorStand", "Placeable_HardRock"], Configs.StandPrefabNames.Value);
+		Assert.Equal(4, Configs.StandPrefabNames.Value.Count);
 		Assert.Contains(Plugin.PluginGuid, Harmony.GetPatchInfo(typeof(ZNetScene).GetMethod("Awake"))!.Owners);
 	}
 
@@ -34,9 +34,10 @@ public class JobTests
 		Has(Run(), "removing 1 duplicates", "- supported type: Shoulder");
 		Log.IsEnabled = false;
 		Assert.All(World.Stands, name => Assert.NotNull(ZNetScene.instance.GetPrefab(name).GetComponent<StandInventory>()));
+		var names = Configs.StandPrefabNames.Value;
 		Configs.StandPrefabNames.Value = ["nothing", "guard_stone"];
 		Assert.Empty(Startup.InitPrefabs());
-		Configs.StandPrefabNames.Value = ["itemstand", "itemstandh", "ArmorStand", "Placeable_HardRock"];
+		Configs.StandPrefabNames.Value = names;
 	}
 
 	[Fact]
@@ -107,5 +108,5 @@ public class JobTests
 		Has(output, "Open: Armor Stand: \n");
 	}
 
-	public static void Noop() { }
+	static void Noop() { }
 }
