@@ -87,8 +87,7 @@ internal class ItemStandInventory : StandInventory
 	public override string GetHoverText()
 	{
 		var text = base.GetHoverText();
-		var item = GetAttachedItemData();
-		if (Configs.ShowItemOnStandName.Value && item is not null)
+		if (Configs.ShowItemOnStandName.Value && GetAttachedItemData() is { } item)
 			text += $"\n{Localize(item.GetName())}";
 		if (this.CanAccessWard() && _stand.HasOrientations())
 			text += $"\n{Localize($"{UI.PromptInteractAlt} $hud_changeorientation")}";
