@@ -37,7 +37,7 @@ public static class Session
 		else if (verb is "put" or "take") (verb == "put" ? open!.GetInventory() : player.GetInventory()).MoveItemToThis(from!, fromItem!);
 		else if (!stand && (name != "" || verb != "show")) return $"No stand '{name}' or command '{verb}'";
 		else if (verb == "look") return stand!.GetComponentInChildren<Hoverable>().GetHoverText();
-		else if (verb is "use" or "alt" or "hold") player.Interact(((Component)stand!.GetComponentInChildren<Interactable>()).gameObject, verb == "hold", verb == "alt");
+		else if (verb is "use" or "alt" or "hold") Console.WriteLine($"Used: {player.Interact(((Component)stand!.GetComponentInChildren<Interactable>()).gameObject, verb == "hold", verb == "alt")}");
 		else if (verb is "hotbar" or "drop" && (verb == "drop" ? item : fromItem?.m_dropPrefab) is null) return $"No item '{itemName}'";
 		else if (verb == "drop") stand!.GetComponent<ZNetView>().InvokeRPC(ZNetView.Everybody, "RPC_DropItemByName", item!.GetComponent<ItemDrop>().m_itemData.GetName());
 		else if (verb == "hotbar")

@@ -35,16 +35,16 @@ internal static class PetRock
 
 		if (alt) //Retrieve logic
 		{
-			__instance.m_tameable.Interact(user, false, true);
+			__result = __instance.m_tameable.Interact(user, false, true);
 		}
 		else if (hold)
 		{
 			si.SetLabel(__instance.m_tameable.GetHoverName());
-			__instance.m_itemStand.Interact(user, false, false);
+			__result = __instance.m_itemStand.Interact(user, false, false);
 		}
 		else //Feeding logic etc.
 		{
-			__instance.m_tameable.Interact(user, false, false);
+			__result = __instance.m_tameable.Interact(user, false, false);
 		}
 		return false;
 	}

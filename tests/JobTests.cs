@@ -93,7 +93,8 @@ public class JobTests
 	public void PetRockAndSpelling()
 	{
 		var output = Run("look ArmorStand", "look Placeable_HardRock", "use Placeable_HardRock", "alt Placeable_HardRock", "hold Placeable_HardRock", "ward", "look Placeable_HardRock");
-		Has(output, "Armor Stand\n[", "Pet (Hold to equip)\nYou pet Pet Rock\n", "Pet Rock is retrieved", "Open: Pet Rock:  [Equip]");
+		Has(output, "Armor Stand\n[", "Pet (Hold to equip)\nYou pet Pet Rock\nUsed: True", "Pet Rock is retrieved\nUsed: True", "Open: Pet Rock:  [Equip]");
+		Assert.DoesNotContain("Used: False", output);
 		Assert.EndsWith("Pet Rock\n[<color=yellow><b>E</b></color>] Pet\n", output);
 	}
 
