@@ -10,9 +10,7 @@ internal static class ArmorStandFix
 	[HarmonyPatch(typeof(ZNetScene), nameof(ZNetScene.Awake))]
 	private static void ZNetScene_Awake()
 	{
-		var armorStand = GlobalStatic.TryGetPrefab<ArmorStand>(nameof(ArmorStand), out var p) ? p : null!;
-
-		if (armorStand is null)
+		if (!GlobalStatic.TryGetPrefab<ArmorStand>(nameof(ArmorStand), out var armorStand))
 		{
 			Error("ArmorStand prefab is missing");
 			return;
