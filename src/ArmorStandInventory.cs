@@ -12,7 +12,7 @@ internal class ArmorStandInventory : StandInventory
 	/// </summary>
 	protected override void Awake()
 	{
-		if (!TryGetComponent(out _stand!)) throw new Exception($"ArmorStand component not found on {name}");
+		if (!TryGetComponent(out _stand)) throw new Exception($"ArmorStand component not found on {name}");
 
 		SetupInventory(_stand.m_name, _stand.m_slots.Count);
 
@@ -86,9 +86,9 @@ internal class ArmorStandInventory : StandInventory
 		return diff;
 	}
 
-	protected override bool CanAttach(ItemDrop.ItemData item, bool ignoreExisting) => CanAttach(item, out var _, ignoreExisting);
+	protected override bool CanAttach(ItemDrop.ItemData item, bool ignoreExisting) => CanAttach(item, out _, ignoreExisting);
 
-	/// <returns>Index of slot or -1 if not found</returns>
+	/// <param name="index">Index of slot or -1 if not found</param>
 	private bool CanAttach(ItemDrop.ItemData item, out int index, bool ignoreExisting)
 	{
 		// Logic from ArmorStand.UseItem
@@ -109,11 +109,9 @@ internal class ArmorStandInventory : StandInventory
 				case ItemDrop.ItemData.ItemType.Chest or ItemDrop.ItemData.ItemType.Legs:
 					return true;
 				default:
-					// Enumerating a Transform yields its direct children as object, hence the
-					// cast.
-					foreach (var attach in item.m_dropPrefab.transform)
+					foreach (Transform attach in item.m_dropPrefab.transform)
 					{
-						if (((Transform)attach).name.StartsWith("attach"))
+						if (attach.name.StartsWith("attach"))
 						{
 							return true;
 						}
@@ -221,8 +219,7 @@ internal class ArmorStandInventory : StandInventory
 		//Update visually/with new values
 		_stand.UpdateVisual();
 
-		var armorStand = transform;
-		_stand.m_effects.Create(armorStand.position, armorStand.rotation);
+		_stand.m_effects.Create(transform.position, transform.rotation);
 		Info($"{nameof(ArmorStand)} loaded {counter} items from container");
 		ValidatePose();
 	}

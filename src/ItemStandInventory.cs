@@ -9,7 +9,7 @@ internal class ItemStandInventory : StandInventory
 
 	protected override void Awake()
 	{
-		if (!TryGetComponent(out _stand!)) throw new Exception($"ItemStand component not found on {name}");
+		if (!TryGetComponent(out _stand)) throw new Exception($"ItemStand component not found on {name}");
 
 		SetupInventory(_stand.m_name, 1);
 		base.Awake();
