@@ -8,7 +8,7 @@ internal static class ArmorStandPatch
 	private static void ArmorStand_Awake(ArmorStand __instance)
 	{
 		// Stands without a StandInventory keep vanilla behaviour.
-		if (!__instance.HasStandInventory(out var _))
+		if (!__instance.HasStandInventory(out _))
 			return;
 
 		// With pose changing off, stands return to the default pose when they load.

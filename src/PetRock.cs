@@ -7,7 +7,7 @@ internal static class PetRock
 	[HarmonyPatch(typeof(Pet), nameof(Pet.GetHoverText))]
 	private static bool Pet_GetHoverText(Pet __instance, ref string __result)
 	{
-		if (!__instance.HasStandInventory(out var si))
+		if (!__instance.HasStandInventory(out _))
 			return true;
 
 		// Without ward access, only the pet's name and the pet prompt are shown.
